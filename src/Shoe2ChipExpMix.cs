@@ -30,15 +30,16 @@ internal class Shoe2ChipExpMix : IChipMix {
         } else throw new Exception("IMixableChipMix: one of mixed chips must implement IMixable interface");
 
 
+        IChip otherChip = affectedChip == firstChip ? secondChip : firstChip;
         // Same row means a horizontal swap, so vertical bombs are used. The line runs from the
-        // affected chip onward, away from the first chip. Otherwise horizontal bombs run up or
+        // affected chip onward, away from the other chip. Otherwise horizontal bombs run up or
         // down.
-        if (firstChip.slot.position.y == affectedChip.slot.position.y) {
+        if (otherChip.slot.position.y == affectedChip.slot.position.y) {
 	        bombReference = Content.GetPrefab<CrossBomb>("VerticalBomb");
-	        side = firstChip.slot.position.x < affectedChip.slot.position.x ? Side.Right : Side.Left;
+	        side = otherChip.slot.position.x < affectedChip.slot.position.x ? Side.Right : Side.Left;
         } else {
 	        bombReference = Content.GetPrefab<CrossBomb>("HorizontalBomb");
-	        side = firstChip.slot.position.y < affectedChip.slot.position.y ? Side.Top : Side.Bottom;
+	        side = otherChip.slot.position.y < affectedChip.slot.position.y ? Side.Top : Side.Bottom;
         }
 
 		UnityEngine.Debug.Log($"生成炸弹类型{side}{bombReference.name}");

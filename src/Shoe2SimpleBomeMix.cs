@@ -37,12 +37,13 @@ internal class Shoe2SimpleBomeMix : IChipMix {
             affectedChip = firstChip;
         } else throw new Exception("IMixableChipMix: one of mixed chips must implement IMixable interface");
 
-        if (firstChip.slot.position.y == affectedChip.slot.position.y) {
+        IChip otherChip = affectedChip == firstChip ? secondChip : firstChip;
+        if (otherChip.slot.position.y == affectedChip.slot.position.y) {
 	        bombReference = Content.GetPrefab<CrossBomb>("VerticalBomb");
-	        side = firstChip.slot.position.x < affectedChip.slot.position.x ? Side.Right : Side.Left;
+	        side = otherChip.slot.position.x < affectedChip.slot.position.x ? Side.Right : Side.Left;
         } else {
 	        bombReference = Content.GetPrefab<CrossBomb>("HorizontalBomb");
-	        side = firstChip.slot.position.y < affectedChip.slot.position.y ? Side.Top : Side.Bottom;
+	        side = otherChip.slot.position.y < affectedChip.slot.position.y ? Side.Top : Side.Bottom;
         }
         
         // The target colour is taken from the affected chip's slot, not from the chip itself.

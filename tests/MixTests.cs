@@ -61,9 +61,12 @@ public class MixTests {
         Assert.Null(At(2, 3));
     }
 
-    [Fact]
-    public void Shoe2ChipExpMix_lays_horizontal_bombs_upward_and_stops_at_the_edge() {
-        Example.Play(new Shoe2ChipExpMix(), Example.Put(new Shoe(), 3, 4), Example.Put(null, 3, 5));
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)] // the plain chip is first, so the first chip is the affected one
+    public void Shoe2ChipExpMix_lays_horizontal_bombs_upward_and_stops_at_the_edge(bool shoeSecond) {
+        IChip shoe = Example.Put(new Shoe(), 3, 4), chip = Example.Put(null, 3, 5);
+        Example.Play(new Shoe2ChipExpMix(), shoeSecond ? chip : shoe, shoeSecond ? shoe : chip);
         Assert.Equal(new[] { "3,5", "3,6" }, Where<CrossBomb>("HorizontalBomb"));
         Assert.Empty(Where<CrossBomb>("VerticalBomb"));
     }
@@ -82,6 +85,13 @@ public class MixTests {
         Assert.Equal(new[] { "0,4", "1,4", "4,2", "5,2" }, Where<CrossBomb>("VerticalBomb"));
         Assert.Null(At(2, 3));
         Assert.Null(At(3, 3));
+    }
+
+    [Fact]
+    public void Shoe2SimpleBomeMix_lays_horizontal_bombs_for_a_vertical_swap_with_the_shoe_second() {
+        Example.Play(new Shoe2SimpleBomeMix(), Example.Put(null, 3, 3), Example.Put(new Shoe(), 3, 4));
+        Assert.Empty(Where<CrossBomb>("VerticalBomb"));
+        Assert.NotEmpty(Where<CrossBomb>("HorizontalBomb"));
     }
 
     [Fact]
