@@ -92,7 +92,7 @@ internal class Shoe2SimpleBomeMix : IChipMix {
 	    {
 		    hitPoint.Add(slot);
 		    FieldAssistant.main.Add(bombReference, slot, curcolor).birthDate--;
-		    FindSlot2(slot);
+		    FloodFill(slot);
 	    }
     }
     
@@ -101,23 +101,22 @@ internal class Shoe2SimpleBomeMix : IChipMix {
     /// each slot once and ends the recursion, but a large same-coloured area recurses as deep as
     /// its size.
     /// </summary>
-    public void FindSlot2(Slot item)
+    public void FloodFill(Slot item)
     {
-	    int2 Neighbour = item.position;
 	    foreach (Side side in Utils.allSides)
 	    {
-		    int2 side1 = Neighbour + side.ToInt2();
+		    int2 neighbourPosition = item.position + side.ToInt2();
 		    
-		    if (Slot.allActive.ContainsKey(side1))
+		    if (Slot.allActive.ContainsKey(neighbourPosition))
 		    {
-			    var nei = Slot.allActive[side1];
-			    if (!hitPoint.Contains(nei) && nei.color == curcolor)
+			    var neighbour = Slot.allActive[neighbourPosition];
+			    if (!hitPoint.Contains(neighbour) && neighbour.color == curcolor)
 			    {
-				    hitPoint.Add(nei);
+				    hitPoint.Add(neighbour);
 				    // Flood-filled bombs keep their birthDate, unlike the seeds placed in
 				    // FindSlot.
-				    FieldAssistant.main.Add(bombReference, nei, curcolor);
-				    FindSlot2(nei);
+				    FieldAssistant.main.Add(bombReference, neighbour, curcolor);
+				    FloodFill(neighbour);
 			    }
 		    }
 	    }
