@@ -36,7 +36,7 @@ internal class Shoe2CakeMix : IChipMix
         StartCoroutine(Mixing(affectedChip));
     }
 
-    public IEnumerator Mixing(IChip secondChip)
+    public IEnumerator Mixing(IChip affectedChip)
     {
 	    List<Slot> hitPoint = new List<Slot>(Slot.allActive.Values);
 	    // One shared context lists every active slot, so every hit reports the same full set.
@@ -47,9 +47,8 @@ internal class Shoe2CakeMix : IChipMix
 		    rocket.transform.position = transform.position;
 		    rocket.SetTarget(slot.transform);
 		    rocket.Play();
-		    var slot1 = slot;
 		    // The slot is hit when its strike arrives, not when the strike is fired.
-		    rocket.onReach += () => slot1.HitAndScore(context);
+		    rocket.onReach += () => slot.HitAndScore(context);
         }
 
 	    yield break;
