@@ -29,22 +29,22 @@ internal class ShoeDoubleExpMix : IChipMix {
         NodeBomb cake = Content.GetPrefab<NodeBomb>("Cake");
         List<Slot> allNodeBomb = new List<Slot>();
         bool loop = true;
-        List<Slot> interators = new List<Slot>(Slot.allActive.Values);
+        List<Slot> candidates = new List<Slot>(Slot.allActive.Values);
         // Blocked slots and slots taking part in a swap are never chosen.
-        interators.RemoveAll((x)=>x.block || x.IsSwap);
+        candidates.RemoveAll((x)=>x.block || x.IsSwap);
         // Random picks, retrying on repeats, until MapCount cakes are placed or every candidate
         // has one. Example: 5 candidates with MapCount 2 gives 2 cakes, 1 candidate gives 1, and
         // none exits at once.
         while (loop)
         {
-	        if (interators.Count > 0)
+	        if (candidates.Count > 0)
 	        {
-		        Slot slot = interators.GetRandom();
+		        Slot slot = candidates.GetRandom();
 		        if (!allNodeBomb.Contains(slot))
 		        {
 			        allNodeBomb.Add(slot);
 			        FieldAssistant.main.Add(cake, slot ,ItemColor.Unknown);
-			        if (allNodeBomb.Count >= MapCount || allNodeBomb.Count >= interators.Count)
+			        if (allNodeBomb.Count >= MapCount || allNodeBomb.Count >= candidates.Count)
 			        {
 				        loop = false;
 			        }
