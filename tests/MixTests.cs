@@ -55,7 +55,7 @@ public class MixTests {
     }
 
     [Fact]
-    public void Shoe2ChipExpMix_lays_Count_bombs_away_from_the_first_chip() {
+    public void Shoe2ChipExpMix_lays_Count_bombs_away_from_the_other_chip() {
         Example.Play(new Shoe2ChipExpMix(), Example.Put(new Shoe(), 2, 3), Example.Put(null, 3, 3));
         Assert.Equal(new[] { "3,3", "4,3", "5,3" }, Where<CrossBomb>("VerticalBomb"));
         Assert.Null(At(2, 3));
